@@ -1,3 +1,4 @@
+using GetInstalledSoftware.Control.Windows.Utilities;
 using IWshRuntimeLibrary;
 using System;
 
@@ -13,14 +14,14 @@ namespace CreateShortCut
         static void Main(string[] args)
         {
             //デフォルト値設定
-            string originalPath = GetProgramFilesx86() + @"\Timegate\VPNClient" ;
+            string originalPath = Utils.GetProgramFilesx86() + @"\Timegate\VPNClient" ;
             //コマンドライン引数チェック
             if (args.Length > 0)
             {
                 // The argument is appended to the folder name with no separator, e.g. "ABC" gives
                 // ...\Timegate\VPNClientABC.
                 COMPANY = args[0];
-                originalPath = GetProgramFilesx86() + @"\Timegate\VPNClient" + COMPANY;
+                originalPath = Utils.GetProgramFilesx86() + @"\Timegate\VPNClient" + COMPANY;
             }
 
             //ショートカット作成
@@ -28,28 +29,6 @@ namespace CreateShortCut
                             originalPath,
                             "VPNClient.exe");
         }
-
-        /***********************************************************
-         *  GetProgramFilesx86
-         *  X86環境でも64ビット環境でも、Programのx86取得できる
-         *
-         **********************************************************/
-        static string GetProgramFilesx86()
-        {
-            // A 64-bit process (8-byte pointers) or a 32-bit process on 64-bit Windows
-            // (PROCESSOR_ARCHITEW6432 set) must read ProgramFiles(x86), because there ProgramFiles
-            // names the 64-bit folder.
-            if (8 == IntPtr.Size
-                || (!String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"))))
-            {
-                return Environment.GetEnvironmentVariable("ProgramFiles(x86)");
-            }
-
-            // On 32-bit Windows ProgramFiles(x86) is absent and ProgramFiles is already the 32-bit
-            // folder.
-            return Environment.GetEnvironmentVariable("ProgramFiles");
-        }
-
 
         /***********************************************************
           *  CreateShortCut
