@@ -26,7 +26,10 @@ internal static class ProgramRunner
     {
         using (Process process = Start(strExe, strArguments, strWorkingDirectory, environment))
         {
-            process.WaitForExit();
+            if (!process.WaitForExit(60000))
+            {
+                process.Kill();
+            }
         }
     }
 }

@@ -486,7 +486,6 @@ namespace UpdateManager {
             // 
             // timerDownload
             // 
-            this.timerDownload.Enabled = true;
             this.timerDownload.Interval = 1000;
             this.timerDownload.Tick += new System.EventHandler(this.timerDownload_Tick);
             // 

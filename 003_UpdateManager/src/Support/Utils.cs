@@ -1,0 +1,33 @@
+using System.Diagnostics;
+
+namespace UpdateManager.Support {
+    public static class Utils {
+        /// <summary>
+        /// Kills every process of that name but this one.
+        /// </summary>
+        /// <param name="processName">The process name, without .exe</param>
+        public static void KillProcess(string processName) {
+            int currentId = Process.GetCurrentProcess().Id;
+            foreach (Process p in Process.GetProcessesByName(processName)) {
+                if (p.Id != currentId) {
+                    p.Kill();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers true once no process of that name but this one is left running, so that a caller
+        /// kills until it does.
+        /// </summary>
+        /// <param name="processName">The process name, without .exe</param>
+        public static bool IsRunProcess(string processName) {
+            int currentId = Process.GetCurrentProcess().Id;
+            foreach (Process p in Process.GetProcessesByName(processName)) {
+                if (p.Id != currentId && !p.HasExited) {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+}
