@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 
@@ -8,7 +9,7 @@ internal static class ProgramRunner
 {
     public static Process Start(string strExe, string strArguments, string strWorkingDirectory, params string[] environment)
     {
-        string strPath = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, strExe);
+        string strPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, strExe);
         ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + strPath + "\" " + strArguments)
         {
             UseShellExecute = false,
