@@ -41,10 +41,19 @@ public class GetInstalledSoftwareTests
         // A state that the table does not list counts as disabled and out of date.
         Assert.Equal(GetAntiViruInfo.DisableOutOfDate, GetAntiViruInfo.checkAntiVirus("ALYac"));
         Assert.Equal(GetAntiViruInfo.IsNotInstalled, GetAntiViruInfo.checkAntiVirus("V3 Lite"));
+
+        // Disabled products; a property that holds no value is passed over.
+        File.WriteAllText(Path.Combine(Root, "wmi", "AntivirusProduct.txt"),
+            "displayName=V3 Lite\npathToSignedReportingExe=\nproductState=262144\n\n" +
+            "displayName=네이버 백신\nproductState=262160\n\n" +
+            "displayName=Microsoft Security Essentials\nproductState=393472\n", Encoding.UTF8);
+        Assert.Equal(GetAntiViruInfo.DisableUpToDate, GetAntiViruInfo.checkAntiVirus("V3 Lite"));
+        Assert.Equal(GetAntiViruInfo.DisableOutOfDate, GetAntiViruInfo.checkAntiVirus("Naver Vaccine"));
+        Assert.Equal(GetAntiViruInfo.DisableUpToDate, GetAntiViruInfo.checkAntiVirus("Microsoft Security Essentials"));
     }
 
     [Fact]
-    public void EngineVersionFromTheRegistryIsComparedAsOneNumber()
+    public void EngineVersionsAreComparedPartByPart()
     {
         SetMachineValue(@"Ahnlab\V3Lite", "AscVersion", "3.2.10");
         string strEngineVersion = string.Empty;
@@ -52,7 +61,15 @@ public class GetInstalledSoftwareTests
         Assert.Equal("3.2.10", GetAntiViruInfo.GetEngineVersion("V3 Lite", ref strEngineVersion));
         Assert.True(GetAntiViruInfo.checkV3LiteEngine("3.2.9"));
         Assert.False(GetAntiViruInfo.checkV3LiteEngine("4.0.00"));
+        Assert.False(GetAntiViruInfo.checkV3LiteEngine("3.10.1"));
         Assert.True(GetAntiViruInfo.checkEngineUpdate("V3 LITE", "3.2.10"));
+        Assert.True(GetAntiViruInfo.checkEngineUpdate("V3 LITE", "3.1.100"));
+        // No engine version is installed.
+        Assert.False(GetAntiViruInfo.checkEngineUpdate("Microsoft Security Essentials", "1.0"));
+
+        SetMachineValue(@"ESTsoft\ALYac", "sever", "2026.12.14.1234");
+        Assert.True(GetAntiViruInfo.checkAlyacEngine("2026.12.14.99"));
+        Assert.True(GetAntiViruInfo.checkNaverVaccineEngine("2026.12.14.99"));
     }
 
     [Fact]

@@ -220,7 +220,7 @@ namespace UpdateManager {
                         System.Threading.Thread.Sleep(100);
                         Support.Utils.KillProcess(temp[0]);
                     }
-                    while (!Support.Utils.IsRunProcess(temp[0]));
+                    while (Support.Utils.IsRunProcess(temp[0]));
                     
                     labelFileName.Text = _updateList[i].FileName + " 다운로드 중...";
                     DownloadFile(UPDATE_SERVER, _updateList[i].FileName, _updateList[i].Path);
@@ -246,7 +246,7 @@ namespace UpdateManager {
             labelPerc.Invoke((MethodInvoker)(() => { labelSpeed.Text = $"0 kb/s"; }));
             labelPerc.Invoke((MethodInvoker)(() => { labelPerc.Text = $"0%"; }));
             progressBar1.Invoke((MethodInvoker)(() => { progressBar1.Value = 0; }));
-            Random ran = new Random(20000);
+            Random ran = new Random();
             string strData = "&random=" + ran.Next();
             downloadUrl = downloadUrl + @"/download2.php?file=" + fileName +strData;
             using (var client = new HttpClientDownloadWithProgress(downloadUrl, PATH_TEMP + @"\" + fileName)) {
@@ -290,7 +290,7 @@ namespace UpdateManager {
                     isDownload = false;
                 }
                 FileInfo fInfo = new FileInfo(PATH_TEMP + @"\" + _updateList[position].FileName);
-                if(fInfo.Length == 0) {
+                if(isDownload && fInfo.Length == 0) {
                     isDownload = false;
                 }
 
@@ -378,7 +378,7 @@ namespace UpdateManager {
                     isDownload = false;
                 }
                 FileInfo fInfo = new FileInfo(PATH_TEMP + @"\" + _updateList[position].FileName);
-                if (fInfo.Length == 0) {
+                if (isDownload && fInfo.Length == 0) {
                     isDownload = false;
                 }
 

@@ -3,7 +3,8 @@
 // "SELECT * FROM Class" hands back the instances written in the file Class.txt in the folder that
 // the environment variable WMI_STUB_DIR names: one instance a block of name=value lines, the blocks
 // parted by a blank line. A whole number comes back as uint, anything else as a string, and a
-// property the block lacks as null. The scope is not read; a class without a file is an invalid class.
+// property written with no value, or one the block lacks, as null. The scope is not read; a class
+// without a file is an invalid class.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -89,7 +90,7 @@ namespace System.Management
                 instance.Properties.Add(new PropertyData
                 {
                     Name = line.Substring(0, pos).Trim(),
-                    Value = uint.TryParse(value, out number) ? (object)number : value
+                    Value = value.Length == 0 ? null : uint.TryParse(value, out number) ? (object)number : value
                 });
             }
             return instances;

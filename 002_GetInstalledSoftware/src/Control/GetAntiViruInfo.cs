@@ -26,9 +26,9 @@ namespace GetInstalledSoftware.Control
         /// </summary>
         public static int checkAntiVirusx86(string strVaccineName)
         {
-            string strNameSpace = string.Empty;
-            // On Vista or later the namespace stays empty, so the searcher falls back to its
-            // default scope instead of SecurityCenter2.
+            // Vista and later expose AntivirusProduct under SecurityCenter2; older systems use
+            // SecurityCenter.
+            string strNameSpace = @"\\" + Environment.MachineName + @"\root\SecurityCenter2";
             if (Environment.OSVersion.Version.Major < 6) // 6 is Vista or later
             {
                 strNameSpace = @"\\" + Environment.MachineName + @"\root\SecurityCenter";
@@ -43,9 +43,7 @@ namespace GetInstalledSoftware.Control
                 {
                     foreach (PropertyData data in info.Properties)
                     {
-                        // Throws if any property value is null, which aborts the whole check
-                        // through the catch below.
-                        nvCol.Add(data.Name.ToString(), data.Value.ToString());
+                        nvCol.Add(data.Name.ToString(), data.Value?.ToString());
                     }
                 }
 
@@ -133,8 +131,7 @@ namespace GetInstalledSoftware.Control
                 {
                     foreach (PropertyData data in info.Properties)
                     {
-                        // A null property value throws here before any product is examined.
-                        nvCol.Add(data.Name.ToString(), data.Value.ToString());
+                        nvCol.Add(data.Name.ToString(), data.Value?.ToString());
                     }
                 }
 
@@ -197,8 +194,8 @@ namespace GetInstalledSoftware.Control
                     {
                         case "393472":
                             {
-                                // enable virus defination but outdated
-                                retCheckAntiVirus = DisableOutOfDate;
+                                // disable virus defination
+                                retCheckAntiVirus = DisableUpToDate;
                             }
                             break;
                         case "397584":
@@ -230,13 +227,13 @@ namespace GetInstalledSoftware.Control
                             break;
                         case "262144":
                             {
-                                retCheckAntiVirus = DisableOutOfDate;
+                                // disable virus defination
+                                retCheckAntiVirus = DisableUpToDate;
                             }
                             break;
                         case "262160":
                             {
-                                // disable virus defination
-                                retCheckAntiVirus = DisableUpToDate;
+                                retCheckAntiVirus = DisableOutOfDate;
                             }
                             break;
                         case "266256":
@@ -270,8 +267,8 @@ namespace GetInstalledSoftware.Control
         }
 
         /// <summary>
-        /// Versions are compared by removing dots and reading the digits as one number, so "1.2.10"
-        /// becomes 1210 and "1.3.1" becomes 131, and the longer string wins.
+        /// Versions are compared a part at a time, so "1.3.1" is newer than "1.2.10". An engine
+        /// version that is not one, such as an empty one, stays null, which is lower than any version.
         /// </summary>
         public static bool checkEngineUpdate(string strVaccineName, string strEngineVersion)
         {
@@ -279,8 +276,9 @@ namespace GetInstalledSoftware.Control
             string strFullEngineVersion = string.Empty;
             // The ref argument and the return value carry the same string.
             strFullEngineVersion = GetEngineVersion(strVaccineName, ref strFullEngineVersion);
-            double engineVer = Convert.ToDouble(strFullEngineVersion.Replace(".", ""));
-            double setVer = Convert.ToDouble(strEngineVersion.Replace(".", ""));
+            Version engineVer;
+            Version.TryParse(strFullEngineVersion, out engineVer);
+            Version setVer = new Version(strEngineVersion);
 
             if (engineVer >= setVer)
             {
@@ -296,10 +294,10 @@ namespace GetInstalledSoftware.Control
         {
             ConstValue.V3_LITE_ENGINE_VERSION =
                 Registry.GetRegistry(@"SOFTWARE\Ahnlab\V3Lite", "AscVersion");
-            // Throws FormatException or OverflowException when the value has non-digit characters
-            // or too many digits for an int.
-            int engineVer = Convert.ToInt32(ConstValue.V3_LITE_ENGINE_VERSION.Replace(".", ""));
-            int setVer = Convert.ToInt32(strEngineVersion.Replace(".", ""));
+            // Compared as in checkEngineUpdate.
+            Version engineVer;
+            Version.TryParse(ConstValue.V3_LITE_ENGINE_VERSION, out engineVer);
+            Version setVer = new Version(strEngineVersion);
 
             if (engineVer >= setVer)
             {
@@ -312,8 +310,9 @@ namespace GetInstalledSoftware.Control
         {
             ConstValue.ALYAC_ENGINE_VERSION =
                 Registry.GetRegistry(@"SOFTWARE\ESTsoft\ALYac", "sever");
-            int engineVer = Convert.ToInt32(ConstValue.ALYAC_ENGINE_VERSION.Replace(".", ""));
-            int setVer = Convert.ToInt32(strEngineVersion.Replace(".", ""));
+            Version engineVer;
+            Version.TryParse(ConstValue.ALYAC_ENGINE_VERSION, out engineVer);
+            Version setVer = new Version(strEngineVersion);
 
             if (engineVer >= setVer)
             {
@@ -325,12 +324,12 @@ namespace GetInstalledSoftware.Control
         public static bool checkNaverVaccineEngine(string strEngineVersion)
         {
 
-            // Reads the cached ALYac version, so this throws when that has not been loaded yet
-            // even though the result is always true.
-            int engineVer = Convert.ToInt32(ConstValue.ALYAC_ENGINE_VERSION.Replace(".", ""));
-            int setVer = Convert.ToInt32(strEngineVersion.Replace(".", ""));
+            // Reads the cached ALYac version.
+            Version engineVer;
+            Version.TryParse(ConstValue.ALYAC_ENGINE_VERSION, out engineVer);
+            Version setVer = new Version(strEngineVersion);
 
-            // The "|| true" makes this always return true once both conversions succeed.
+            // The "|| true" makes this always return true once the required version is read.
             if (engineVer >= setVer || true)
             {
                 return true;
@@ -446,10 +445,9 @@ namespace GetInstalledSoftware.Control
                 if (File.Exists(ConstValue.NAVER_VACCINE_NS_ENGINE_ADDIN_PATH))
                 {
                     FileInfo fi = new FileInfo(ConstValue.NAVER_VACCINE_NS_ENGINE_ADDIN_PATH);
-                    // Fallback builds a version from the add-in file's write date plus ".01"; the
-                    // result follows the current culture's short date format, and only '-'
-                    // separators are turned into dots.
-                    ConstValue.NAVER_VACCINE_ENGINE_VERSION = fi.LastWriteTime.ToShortDateString().Replace("-", ".") + ".01";
+                    // Fallback builds a version from the add-in file's write date plus ".01", e.g.
+                    // 2026.12.01.01.
+                    ConstValue.NAVER_VACCINE_ENGINE_VERSION = fi.LastWriteTime.ToString("yyyy-MM-dd").Replace("-", ".") + ".01";
                 }
             }
 

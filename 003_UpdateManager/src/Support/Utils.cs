@@ -16,18 +16,18 @@ namespace UpdateManager.Support {
         }
 
         /// <summary>
-        /// Answers true once no process of that name but this one is left running, so that a caller
-        /// kills until it does.
+        /// Answers true while a process of that name other than this one is running, so that a caller
+        /// kills until none is.
         /// </summary>
         /// <param name="processName">The process name, without .exe</param>
         public static bool IsRunProcess(string processName) {
             int currentId = Process.GetCurrentProcess().Id;
             foreach (Process p in Process.GetProcessesByName(processName)) {
                 if (p.Id != currentId && !p.HasExited) {
-                    return false;
+                    return true;
                 }
             }
-            return true;
+            return false;
         }
     }
 }

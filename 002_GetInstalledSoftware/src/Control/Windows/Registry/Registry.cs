@@ -200,7 +200,7 @@ namespace GetInstalledSoftware.Control.Windows.Registry
                 {
                     if (oKey != null)
                     {
-                        oKey.CreateSubKey(strSubKey);
+                        oKey.CreateSubKey(strSubKey)?.Close();
                     }
                 }
                 catch (System.Exception ex)
