@@ -36,10 +36,10 @@ namespace GetInstalledSoftware.Control
             try
             {
                 //query for Antivirus product in SecurityCenter
-                ManagementObjectSearcher driveSearch = new ManagementObjectSearcher(strNameSpace, "SELECT * FROM AntivirusProduct");
-                driveSearch.Get();
+                ManagementObjectSearcher productSearch = new ManagementObjectSearcher(strNameSpace, "SELECT * FROM AntivirusProduct");
+                productSearch.Get();
                 NameValueCollection nvCol = new NameValueCollection();
-                foreach (ManagementObject info in driveSearch.Get())
+                foreach (ManagementObject info in productSearch.Get())
                 {
                     foreach (PropertyData data in info.Properties)
                     {
@@ -48,14 +48,14 @@ namespace GetInstalledSoftware.Control
                 }
 
                 string displayName = string.Empty;
-                string pathToSigningProductExe = string.Empty;
+                string pathToSignedProductExe = string.Empty;
                 uint state;
-                ManagementObjectCollection vaccines = driveSearch.Get();
+                ManagementObjectCollection vaccines = productSearch.Get();
                 foreach (ManagementObject instance in vaccines)
                 {
                     displayName = instance["displayName"] as string;
 
-                    pathToSigningProductExe = instance["pathToSignedProductExe"] as string;
+                    pathToSignedProductExe = instance["pathToSignedProductExe"] as string;
                     // An unboxing cast, so it throws if productState is missing or not a uint.
                     state = (uint)instance["productState"];
 
@@ -105,7 +105,7 @@ namespace GetInstalledSoftware.Control
         /// </summary>
         public static int checkAntiVirus(string strVaccineName)
         {
-            bool isAlyac = false;
+            bool isInstalled = false;
 
             int retCheckAntiVirus = IsNotInstalled;
             string strNameSpace = string.Empty;
@@ -122,12 +122,12 @@ namespace GetInstalledSoftware.Control
             try
             {
                 //query for Antivirus product in SecurityCenter
-                ManagementObjectSearcher driveSearch = new ManagementObjectSearcher(strNameSpace, "SELECT * FROM AntivirusProduct");
+                ManagementObjectSearcher productSearch = new ManagementObjectSearcher(strNameSpace, "SELECT * FROM AntivirusProduct");
                 // Each Get call runs the query again, so the product list is fetched three times
                 // and may differ between passes.
-                driveSearch.Get();
+                productSearch.Get();
                 NameValueCollection nvCol = new NameValueCollection();
-                foreach (ManagementObject info in driveSearch.Get())
+                foreach (ManagementObject info in productSearch.Get())
                 {
                     foreach (PropertyData data in info.Properties)
                     {
@@ -136,21 +136,20 @@ namespace GetInstalledSoftware.Control
                 }
 
                 string displayName = string.Empty;
-                string pathToSigningProductExe = string.Empty;
+                string pathToSignedProductExe = string.Empty;
                 uint state;
-                string hexbase = string.Empty;
-                ManagementObjectCollection vaccines = driveSearch.Get();
+                string strProductState = string.Empty;
+                ManagementObjectCollection vaccines = productSearch.Get();
 
                 foreach (ManagementObject instance in vaccines)
                 {
                     displayName = instance["displayName"] as string;
 
-                    pathToSigningProductExe = instance["pathToSignedProductExe"] as string;
+                    pathToSignedProductExe = instance["pathToSignedProductExe"] as string;
                     state = (uint)instance["productState"];
 
-                    // Holds the decimal form of productState despite its name; the switch below
-                    // matches decimal strings.
-                    hexbase = state.ToString();
+                    // The decimal form of productState; the switch below matches decimal strings.
+                    strProductState = state.ToString();
                     // An empty requested name never matches, leaving the result at IsNotInstalled.
                     if (displayName != null && strVaccineName.Length > 0)
                     {
@@ -178,9 +177,8 @@ namespace GetInstalledSoftware.Control
 
                         if (strDisplayName.Equals(displayName, StringComparison.OrdinalIgnoreCase))
                         {
-                            // Set for any supported product, not only the one its name suggests;
-                            // the loop stops so hexbase keeps this product's state.
-                            isAlyac = true;
+                            // The loop stops so strProductState keeps this product's state.
+                            isInstalled = true;
                             break;
                         }
                     }
@@ -188,9 +186,9 @@ namespace GetInstalledSoftware.Control
 
                 // Only the exact productState values listed are mapped; any other value becomes
                 // DisableOutOfDate rather than IsNotInstalled.
-                if (isAlyac)
+                if (isInstalled)
                 {
-                    switch (hexbase)
+                    switch (strProductState)
                     {
                         case "393472":
                             {
