@@ -43,7 +43,7 @@ namespace GetInstalledSoftware.Control
                 {
                     foreach (PropertyData data in info.Properties)
                     {
-                        nvCol.Add(data.Name.ToString(), data.Value?.ToString());
+                        nvCol.Add(data.Name, data.Value?.ToString());
                     }
                 }
 
@@ -131,7 +131,7 @@ namespace GetInstalledSoftware.Control
                 {
                     foreach (PropertyData data in info.Properties)
                     {
-                        nvCol.Add(data.Name.ToString(), data.Value?.ToString());
+                        nvCol.Add(data.Name, data.Value?.ToString());
                     }
                 }
 
@@ -433,7 +433,7 @@ namespace GetInstalledSoftware.Control
                         // Takes the text after the first '='; a PostDate line without '=' throws
                         // IndexOutOfRangeException.
                         string[] ver = engineVersion.Split('=');
-                        ConstValue.NAVER_VACCINE_ENGINE_VERSION = ver[1].ToString();
+                        ConstValue.NAVER_VACCINE_ENGINE_VERSION = ver[1];
                     }
                 }
             }
@@ -470,7 +470,7 @@ namespace GetInstalledSoftware.Control
                 // ProductLocalizedName holds a resource reference of the form "@path,id"; the part
                 // before the comma with '@' removed is taken as the file whose version is read.
                 string[] exePath = exeFilePath.Split(',');
-                exeFilePath = exePath[0].Replace("@", "").ToString();
+                exeFilePath = exePath[0].Replace("@", "");
                 if (File.Exists(exeFilePath))
                 {
                     FileVersionInfo s = FileVersionInfo.GetVersionInfo(exeFilePath);
@@ -484,7 +484,7 @@ namespace GetInstalledSoftware.Control
                    @"SOFTWARE\Microsoft\Microsoft Antimalware",
                    "ProductLocalizedName");
                 string[] exePath = exeFilePath.Split(',');
-                exeFilePath = exePath[0].Replace("@", "").ToString();
+                exeFilePath = exePath[0].Replace("@", "");
                 if (File.Exists(exeFilePath))
                 {
                     FileVersionInfo s = FileVersionInfo.GetVersionInfo(exeFilePath);

@@ -58,9 +58,9 @@ namespace GetInstalledSoftware.Control.Windows.Registry
                         string[] names = oKey.GetSubKeyNames();
                         for (int i = 0; i < names.Length; i++)
                         {
-                            if (strProfileKey == names[i].ToString())
+                            if (strProfileKey == names[i])
                             {
-                                strProfileGUID = names[i].ToString();
+                                strProfileGUID = names[i];
                                 break;
                             }
                         }
