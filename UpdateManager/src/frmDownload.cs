@@ -77,7 +77,7 @@ namespace UpdateManager {
             _updateFiles.CreateUpdateCheckFile();
 
             afterProgram = program;
-            ProgressKill(program);
+            ProcessKill(program);
         }
         
         /// <summary>
@@ -167,10 +167,10 @@ namespace UpdateManager {
         }
 
         /// <summary>
-        /// Progresses the kill.
+        /// Kills the processes of the program, by its file name with and without .exe.
         /// </summary>
         /// <param name="processName">Name of the process.</param>
-        private void ProgressKill(string processName) {
+        private void ProcessKill(string processName) {
             System.Threading.Thread.Sleep(1000);
             if (processName.ToLower().Contains(".exe") == false) {
                 return;
@@ -295,7 +295,7 @@ namespace UpdateManager {
                 }
 
                 string fileName = _updateList[position].Path + "\\" + _updateList[position].FileName;
-                ProgressKill(fileName);
+                ProcessKill(fileName);
                 if (isDownload && File.Exists(fileName)) {
                     File.Delete(fileName);
                 }
@@ -383,7 +383,7 @@ namespace UpdateManager {
                 }
 
                 string fileName = _updateList[position].Path + "\\" + _updateList[position].FileName;
-                ProgressKill(fileName);
+                ProcessKill(fileName);
                 if (isDownload && File.Exists(fileName)) {
                     File.Delete(fileName);
                 }
